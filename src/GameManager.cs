@@ -215,6 +215,7 @@ public class GameManager : MonoBehaviour
         // each frame, easing in rather than arriving at a fixed time.
         MainCam.position = Vector3.Lerp(MainCam.position, ViewTarget.position, Time.deltaTime * 2);
         GameTimer += Time.deltaTime;
+        TutorialTimer += Time.deltaTime;
         // The first test is implied by the second; the tutorial panel hides once the timer passes
         // 12.
         if (TutorialTimer >= 1f && TutorialTimer > 12)
@@ -578,6 +579,8 @@ public class GameManager : MonoBehaviour
         else
         {
             if (GoogleAnalyticsV4.instance != null) GoogleAnalyticsV4.instance.LogEvent("Gameplay", "Level", "Finished: " + CurrentLevel, 1);
+            // Level buttons count from 1, so finishing index CurrentLevel unlocks button CurrentLevel + 2.
+            if (PlayerPrefs.GetInt("Game_LevelsUnlocked") < CurrentLevel + 2) PlayerPrefs.SetInt("Game_LevelsUnlocked", CurrentLevel + 2);
         }
         ScreenFader Sf = FindObjectOfType<ScreenFader>();
         Sf.StartFadeIn();
