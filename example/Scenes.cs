@@ -194,8 +194,9 @@ public static class Scenes
         IEnumerable<string> arrows = gm.VendingRows.Where(r => r.Arrow.activeSelf).Select(r => $"{r.name} x{r.Arrow.transform.localScale.x:0.00}");
         IEnumerable<string> tray = gm.DroppedItems.Where(i => i != null).Select(i => i.GetComponent<VendingItem>().GoToItemReview
             ? $"{i.name} under review, turned {i.transform.eulerAngles.y:0}" : i.name);
+        IEnumerable<string> locked = gm.UI_LevelSelection.transform.GetComponentsInChildren<Transform>().Where(t => t.name == "LevelLock").Select(t => t.parent.name);
         Transform[] trees = Object.FindObjectOfType<RandomRotation>().GetComponentsInChildren<Transform>();
-        return $"screen: {string.Join(" ", shown)} | money {gm.MoneyInVendingMachineTxt.text} | button \"{gm.BottomButtonText.text}\""
+        return $"screen: {string.Join(" ", shown)}{(locked.Any() ? " | locked " + string.Join(" ", locked) : "")} | money {gm.MoneyInVendingMachineTxt.text} | button \"{gm.BottomButtonText.text}\""
             + $" | view {gm.ViewTarget.name} | arrows {string.Join(", ", arrows)} | tray {string.Join(", ", tray)}"
             + $" | skin {gm.VendingMachineRenderer.materials[0].name}{fade} | house ad x{Object.FindObjectOfType<HouseAdsScaler>().transform.localScale.x:0.00}"
             + $" | trees {trees[1].name} turned {trees[0].eulerAngles.y:0}";
