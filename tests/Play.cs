@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -8,9 +11,13 @@ using Object = UnityEngine.Object;
 /// <summary>Feeds the example's scenes the way the example does.</summary>
 static class Play
 {
+    /// <summary>What the game printed since the scene was loaded.</summary>
+    public static StringWriter Log;
+
     public static void Load(int scene)
     {
         PlayerPrefs.DeleteAll();
+        Console.SetOut(Log = new StringWriter());
         Host.BuildScene = Scenes.Build;
         Host.Load(scene);
     }
@@ -22,6 +29,17 @@ static class Play
         Host.Run(1);
         return Object.FindObjectOfType<GameManager>();
     }
+
+    /// <summary>The level (index) started with the Play button.</summary>
+    public static GameManager Start(int level = 0)
+    {
+        GameManager gm = Game();
+        gm.CurrentLevel = level;
+        Press("Play");
+        return gm;
+    }
+
+    public static string[] Arrowed(GameManager gm) => gm.VendingRows.Where(r => r.Arrow.activeSelf).Select(r => r.name).ToArray();
 
     public static void Key(KeyCode key)
     {
