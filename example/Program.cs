@@ -22,7 +22,8 @@ while ((line = Console.ReadLine()) != null)
         // Each key is pressed in a frame of its own.
         for (int i = 1; i < words.Length; i++)
         {
-            Host.Press(Enum.Parse<KeyCode>(words[i]));
+            if (Enum.TryParse(words[i], out KeyCode key)) Host.Press(key);
+            else Console.WriteLine("no such key: " + words[i]);
             Host.RunFrame();
         }
     }

@@ -7,7 +7,6 @@ using UnityEngine;
 public class VideoAdHandler : MonoBehaviour
 {
     public static VideoAdHandler instance;
-    public int InstantCashCents = 100;
     private GameManager GM;
 
     private void Awake()
@@ -31,7 +30,7 @@ public class VideoAdHandler : MonoBehaviour
         }
         if (PlayerPrefs.GetInt("RewardVideoReward") == 2)
         {
-            GM.AddMoney(InstantCashCents);
+            GM.AddMoney(100);
         }
     }
 }

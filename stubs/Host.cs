@@ -84,15 +84,18 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> Subtree(GameObject g) =>
             new[] { g }.Concat(g.transform.Children.ToList().SelectMany(c => Subtree(c.gameObject)));
 
-        /// <summary>Awake on first activation, then OnEnable, for the behaviours the object just woke.</summary>
+        /// <summary>Wakes the behaviours that the object's activation made active.</summary>
         internal static void Activated(GameObject g)
         {
+            foreach (MonoBehaviour b in Subtree(g).Where(o => o.activeInHierarchy).SelectMany(o => o.Components).OfType<MonoBehaviour>().ToList()) Wake(b);
+        }
+
+        /// <summary>Awake on its first activation, then OnEnable; scene loads wake all at the end.</summary>
+        internal static void Wake(MonoBehaviour b)
+        {
             if (loading) return;
-            foreach (MonoBehaviour b in Subtree(g).Where(o => o.activeInHierarchy).SelectMany(o => o.Components).OfType<MonoBehaviour>().ToList())
-            {
-                if (!b.Awoken) { b.Awoken = true; Call(b, "Awake"); }
-                if (Running(b)) Call(b, "OnEnable");
-            }
+            if (!b.Awoken) { b.Awoken = true; Call(b, "Awake"); }
+            if (Running(b)) Call(b, "OnEnable");
         }
 
         /// <summary>Coroutines stop when their object goes inactive.</summary>

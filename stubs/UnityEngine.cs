@@ -68,7 +68,7 @@ namespace UnityEngine
         {
             T component = new T { gameObject = this };
             Components.Add(component);
-            if (component is MonoBehaviour && activeInHierarchy) Host.Activated(this);
+            if (component is MonoBehaviour b && activeInHierarchy) Host.Wake(b);
             return component;
         }
 
