@@ -54,7 +54,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in Live()) if (!b.Started && Running(b)) { b.Started = true; Call(b, "Start"); }
             foreach (MonoBehaviour b in Live()) if (b.Started && Running(b)) Call(b, "Update");
-            foreach (MonoBehaviour b in Live(true))
+            foreach (MonoBehaviour b in Live())
             {
                 foreach (Routine r in b.Routines.ToList())
                 {
@@ -78,8 +78,7 @@ namespace UnityEngine
 
         static bool Running(MonoBehaviour b) => b.enabled && b.gameObject.activeInHierarchy;
 
-        static List<MonoBehaviour> Live(bool disabledToo = false) =>
-            Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components).OfType<MonoBehaviour>().Where(b => disabledToo || b.enabled).ToList();
+        static List<MonoBehaviour> Live() => Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components).OfType<MonoBehaviour>().ToList();
 
         internal static IEnumerable<GameObject> Subtree(GameObject g) =>
             new[] { g }.Concat(g.transform.Children.ToList().SelectMany(c => Subtree(c.gameObject)));
