@@ -78,7 +78,10 @@ namespace UnityEngine
 
         static bool Running(MonoBehaviour b) => b.enabled && b.gameObject.activeInHierarchy;
 
-        static List<MonoBehaviour> Live() => Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components).OfType<MonoBehaviour>().ToList();
+        static List<MonoBehaviour> Live() => ActiveComponents(Objects).OfType<MonoBehaviour>().ToList();
+
+        internal static IEnumerable<Component> ActiveComponents(IEnumerable<GameObject> objects) =>
+            objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components);
 
         internal static IEnumerable<GameObject> Subtree(GameObject g) =>
             new[] { g }.Concat(g.transform.Children.ToList().SelectMany(c => Subtree(c.gameObject)));
@@ -86,7 +89,7 @@ namespace UnityEngine
         /// <summary>Wakes the behaviours that the object's activation made active.</summary>
         internal static void Activated(GameObject g)
         {
-            foreach (MonoBehaviour b in Subtree(g).Where(o => o.activeInHierarchy).SelectMany(o => o.Components).OfType<MonoBehaviour>().ToList()) Wake(b);
+            foreach (MonoBehaviour b in g.transform.GetComponentsInChildren<MonoBehaviour>()) Wake(b);
         }
 
         /// <summary>Awake on its first activation, then OnEnable; scene loads wake all at the end.</summary>

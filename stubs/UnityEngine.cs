@@ -27,7 +27,7 @@ namespace UnityEngine
 
         /// <summary>The first component of type T on an active object, enabled or not.</summary>
         public static T FindObjectOfType<T>() where T : Object =>
-            Host.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components).OfType<T>().FirstOrDefault();
+            Host.ActiveComponents(Host.Objects).OfType<T>().FirstOrDefault();
 
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
@@ -87,7 +87,7 @@ namespace UnityEngine
 
         /// <summary>This object's and its active descendants' components of type T.</summary>
         public T[] GetComponentsInChildren<T>() where T : Component =>
-            Host.Subtree(gameObject).Where(g => g.activeInHierarchy).SelectMany(g => g.Components).OfType<T>().ToArray();
+            Host.ActiveComponents(Host.Subtree(gameObject)).OfType<T>().ToArray();
 
         internal virtual Component Copy() => (Component)MemberwiseClone();
     }
