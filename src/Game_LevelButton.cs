@@ -25,7 +25,7 @@ public class Game_LevelButton : MonoBehaviour
         string[] integerArray = Regex.Split(transform.name, @"\D+");
         foreach (string value in integerArray)
         {
-            int.TryParse(value, out Num);
+            if (value != "") int.TryParse(value, out Num);
         }
         if (Num <= PlayerPrefs.GetInt("Game_LevelsUnlocked"))
         {

@@ -41,10 +41,14 @@ public class JobTests
     {
         GameManager gm = Play.Game();
         PlayerPrefs.SetInt("Game_LevelsUnlocked", 2);
+        GameObject copied = new GameObject("Level (3)");
+        copied.transform.parent = gm.UI_LevelSelection.transform;
+        new GameObject("LevelLock").transform.parent = copied.transform;
+        copied.AddComponent<Game_LevelButton>();
         Play.Press("Levels");
         bool Locked(int level) => Scenes.Named["Level" + level].transform.Find("LevelLock").gameObject.activeSelf;
         Assert.False(Locked(1) || Locked(2));
-        Assert.True(Locked(3));
+        Assert.True(Locked(3) && copied.transform.Find("LevelLock").gameObject.activeSelf);
         Play.Press("Level3");
         Assert.True(gm.UI_LevelSelection.activeSelf);
         Play.Press("Level2");
