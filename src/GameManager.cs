@@ -696,24 +696,21 @@ public class GameManager : MonoBehaviour
     /// Formats cents as "$:EE,CC", e.g. 1205 becomes "$:12,05" and 7 becomes "$:00,07"; negative
     /// values show as "$:00,00".
     /// </summary>
-    public string CentsToString(int num)
+    public string CentsToString(int Cents)
     {
-        string CentsAsString = string.Empty;
-        int num2 = num;
-        int Euros = 0; ;
-        while (num2 >= 100)
+        int Euros = 0;
+        while (Cents >= 100)
         {
-            num2 -= 100;
+            Cents -= 100;
             Euros += 1;
         }
         string EurosToText = Euros.ToString();
-        string CentsToText = num2.ToString();
+        string CentsToText = Cents.ToString();
         if (Euros < 10) EurosToText = "0" + Euros.ToString();
         if (Euros <= 0) EurosToText = "00";
-        if (num2 < 10) CentsToText = "0" + num2.ToString();
-        if (num2 <= 0) CentsToText = "00";
-        CentsAsString = "$:" + EurosToText + "," + CentsToText;
-        return CentsAsString;
+        if (Cents < 10) CentsToText = "0" + Cents.ToString();
+        if (Cents <= 0) CentsToText = "00";
+        return "$:" + EurosToText + "," + CentsToText;
     }
 
     public void GotoViewItemDrop()
