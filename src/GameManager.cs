@@ -292,8 +292,7 @@ public class GameManager : MonoBehaviour
         // Must not exceed VendingRows.Length, or Random.Range(0, 0) returns 0 and RemoveAt throws
         // on the empty list.
         int ItemsToShow = Levels[CurrentLevel];
-        List<VendingRow> Rows = new List<VendingRow>();
-        Rows = VendingRows.ToList();
+        List<VendingRow> Rows = VendingRows.ToList();
         List<VendingRow> RowsToShow = new List<VendingRow>();
         for (int j = 0; j < VendingRows.Length; j++)
         {
@@ -301,7 +300,7 @@ public class GameManager : MonoBehaviour
         }
         for (int i = 0; i < ItemsToShow; i++)
         {
-            int TheOne = UnityEngine.Random.Range(0, Rows.Count);
+            int TheOne = Random.Range(0, Rows.Count);
             RowsToShow.Add(Rows[TheOne]);
             // Removing the picked row keeps the choices distinct.
             Rows.RemoveAt(TheOne);
