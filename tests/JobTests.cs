@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 public class JobTests
 {
     [Fact]
-    public void Job01SplashWaitsFadesAndLoadsTheGameAtTheMainMenu()
+    public void SplashWaitsFadesAndLoadsTheGameAtTheMainMenu()
     {
         Play.Load(0);
         Host.Run(2.9f);
@@ -21,7 +21,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02GameStartsAtTheMenuWithTheSavedSkinAndFilledRows()
+    public void GameStartsAtTheMenuWithTheSavedSkinAndFilledRows()
     {
         Play.Load(1);
         PlayerPrefs.SetInt("VendingMachineSkin_2_Unlocked", 1);
@@ -37,7 +37,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03LevelSelectionHidesLocksOfUnlockedLevelsAndStartsOnlyThose()
+    public void LevelSelectionHidesLocksOfUnlockedLevelsAndStartsOnlyThose()
     {
         GameManager gm = Play.Game();
         PlayerPrefs.SetInt("Game_LevelsUnlocked", 2);
@@ -57,7 +57,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04StartingFadesShowsTutorialArrowsAndTheCashView()
+    public void StartingFadesShowsTutorialArrowsAndTheCashView()
     {
         GameManager gm = Play.Game();
         gm.AddMoney(50);
@@ -78,7 +78,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05KeysAndCoinsInsertMoneyWhileThePoolLasts()
+    public void KeysAndCoinsInsertMoneyWhileThePoolLasts()
     {
         GameManager gm = Play.Start();
         Play.Tap("Coin_50c");
@@ -95,7 +95,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06ClearCashEmptiesTheMachineAndButtonsPressIn()
+    public void ClearCashEmptiesTheMachineAndButtonsPressIn()
     {
         GameManager gm = Play.Start();
         gm.AddMoney(250);
@@ -112,7 +112,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07BottomButtonTogglesCashAndButtonsViews()
+    public void BottomButtonTogglesCashAndButtonsViews()
     {
         GameManager gm = Play.Start();
         Play.Press("BottomButton");
@@ -125,7 +125,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08BuyingEveryArrowedRowFinishesTheLevelAndUnlocksTheNext()
+    public void BuyingEveryArrowedRowFinishesTheLevelAndUnlocksTheNext()
     {
         GameManager gm = Play.Start(1);
         string[] arrowed = Play.Arrowed(gm);
@@ -143,7 +143,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09ReviewingSpinsABoughtItemUntilItIsTappedAway()
+    public void ReviewingSpinsABoughtItemUntilItIsTappedAway()
     {
         GameManager gm = Play.Start(2);
         gm.AddMoney(400);
@@ -162,7 +162,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10TutorialStepsThroughMoneyBuyAndReview()
+    public void TutorialStepsThroughMoneyBuyAndReview()
     {
         GameManager gm = Play.Start(1);
         for (int i = 0; i < 2; i++) Play.Key(KeyCode.Alpha1);
@@ -175,7 +175,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11EscapeAndPauseToggleThePauseMenu()
+    public void EscapeAndPauseToggleThePauseMenu()
     {
         GameManager gm = Play.Start();
         Play.Key(KeyCode.Escape);
@@ -188,7 +188,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12NextLevelReplayClearItemsAndBackToMenu()
+    public void NextLevelReplayClearItemsAndBackToMenu()
     {
         GameManager gm = Play.Start();
         gm.AddMoney(200);
@@ -213,7 +213,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13SkinsApplyUnlockedOnesAndUnlockLockedOnesByVideo()
+    public void SkinsApplyUnlockedOnesAndUnlockLockedOnesByVideo()
     {
         GameManager gm = Play.Start();
         Play.Press("Skins");
@@ -231,7 +231,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14InstantCashAddsADollar()
+    public void InstantCashAddsADollar()
     {
         GameManager gm = Play.Start();
         Play.Press("InstantCashGO");
@@ -239,7 +239,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15EveryThirdFinishOpensTheRatingPage()
+    public void EveryThirdFinishOpensTheRatingPage()
     {
         GameManager gm = Play.Start();
         for (int finish = 1; finish <= 3; finish++)
@@ -253,7 +253,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16BannersInterstitialsAndEventsReachTheirPlugins()
+    public void BannersInterstitialsAndEventsReachTheirPlugins()
     {
         GameManager gm = Play.Start();
         gm.AddMoney(200);
@@ -264,7 +264,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job17ItemsSpinArrowsAndHouseAdPulseAndOneTreeShows()
+    public void ItemsSpinArrowsAndHouseAdPulseAndOneTreeShows()
     {
         GameManager gm = Play.Start(1);
         gm.AddMoney(200);
@@ -280,7 +280,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job18ProgressSurvivesARestart()
+    public void ProgressSurvivesARestart()
     {
         string folder = Directory.CreateTempSubdirectory().FullName;
         string Run(string commands)
